@@ -433,7 +433,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
                 if (!team)
                     _jokerAnz[i][j] = int.Parse(playerItems[i].hostJokerAnz[j].text);
                 else
-                    _jokerAnz[i][j] = int.Parse(teamItems[i].hostJokerAnz[j].text);
+                    _jokerAnz[i][j] = int.Parse(teamItems[i / 2].hostJokerAnz[j].text);
             }
         }
 
@@ -579,7 +579,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
                     playerItem.nameTexts[1].text = playerNames[i + 1];
                 else
                     playerItem.nameTexts[1].text = "";
-                playerItem.punkte.text = playerPunkte[i] + "";
+                playerItem.punkte.text = playerPunkte[i / 2] + "";
                 i++;
             }
         }

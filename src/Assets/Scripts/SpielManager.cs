@@ -523,7 +523,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     }
 
     [ClientRpc]
-    private void KickPlayerRPC(int _player)
+    private void KickPlayerRPCAlt(int _player)
     {
         if (myPlayerID == _player)
         {
@@ -532,7 +532,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     }
 
     [Command(requiresAuthority = false)]
-    private void GetStartedCMD(NetworkConnectionToClient sender = null)
+    private void GetStartedCMDAlt(NetworkConnectionToClient sender = null)
     {
         int[] disPlayers;
 
@@ -546,18 +546,6 @@ public partial class SpielManager : NetworkBehaviour, IManager
         }
 
         GetStartedTRPC(sender, started, lobbyId, disPlayers);
-    }
-
-    [TargetRpc]
-    private void GetStartedTRPC(NetworkConnection target, bool _started, int _lobbyId, int[] _disconnectedPlayers)
-    {
-        started = _started;
-        lobbyId = _lobbyId;
-
-        if (started)
-        {
-            LoadBoardForPlayer(_lobbyId, null);
-        }
     }
 
     public void Leave()
@@ -600,7 +588,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     }
 
     [Command(requiresAuthority = false)]
-    private void PlayerJoinCMD(string _name, NetworkConnectionToClient sender = null)
+    private void PlayerJoinCMDAlt(string _name, NetworkConnectionToClient sender = null)
     {
         playerCount++;
 
@@ -640,7 +628,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     }
 
     [TargetRpc]
-    private void PlayerJoinTRPC(NetworkConnection target, string[] _namen, string _currBoardName, bool _team)
+    private void PlayerJoinTRPCAlt(NetworkConnection target, string[] _namen, string _currBoardName, bool _team)
     {
         currBoardName = _currBoardName;
 
@@ -685,7 +673,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     }
 
     [Command(requiresAuthority = false)]
-    private void PlayerJoinedCMD(int _playerID)
+    private void PlayerJoinedCMDAlt(int _playerID)
     {
         string[] playerTempNames = playerNames.ToArray();
 
@@ -702,89 +690,6 @@ public partial class SpielManager : NetworkBehaviour, IManager
         }
 
         PlayerJoinedRPC(playerTempNames, _playerID);
-    }
-
-    [ClientRpc]
-    private void PlayerJoinedRPC(string[] _playerNames, int _playerID)
-    {
-        playerNames = new List<string>();
-
-        for (int i = 0; i < _playerNames.Length; i++)
-        {
-            if (_playerNames[i] != "")
-            {
-                playerNames.Add(_playerNames[i]);
-            }
-        }
-
-        if (team)
-        {
-            for (int i = 0; i < playerNames.Count; i++)
-            {
-                hostTeamPlayers[i].nameText.text = playerNames[i];
-            }
-            for(int i = playerNames.Count; i < 6; i++)
-            {
-                hostTeamPlayers[i].nameText.text = "";
-            }
-
-            for (int i = 0; i < playerHostItemHolder.childCount; i++)
-            {
-                PlayerItemScript playerItemScript = playerHostItemHolder.GetChild(i).GetComponent<PlayerItemScript>();
-
-                for (int j = 0; j < playerNames.Count; j++)
-                {
-                    if (playerItemScript.nameText.text == playerNames[j])
-                    {
-                        playerItemScript.playerIndex = j;
-                        break;
-                    }
-                }
-            }
-        }
-        else
-        {
-            for (int i = 0; i < playerLobbyItemHolder.childCount; i++)
-            {
-                Destroy(playerLobbyItemHolder.GetChild(i).gameObject);
-            }
-            for (int i = 0; i < playerNames.Count; i++)
-            {
-                GameObject go = Instantiate(hostPlayerLobbyItemPrefab, playerLobbyItemHolder);
-                PlayerItemScript playerItemScript = go.GetComponent<PlayerItemScript>();
-
-                playerItemScript.nameText.text = playerNames[i];
-                playerItemScript.playerIndex = i;
-            }
-        }
-
-        for (int i = 0; i < playerHostItemHolder.childCount; i++)
-        {
-            Destroy(playerHostItemHolder.GetChild(i).gameObject);
-        }
-        for (int i = 0; i < playerNames.Count; i++)
-        {
-            GameObject go = Instantiate(playerHostItemPrefab, playerHostItemHolder);
-            PlayerItemScript playerItemScript = go.GetComponent<PlayerItemScript>();
-
-            playerItemScript.nameText.text = playerNames[i];
-            playerItemScript.playerIndex = i;
-        }
-
-        if (anotherBoard)
-        {
-            GetAnotherBoardJson();
-        }
-        else
-        {
-            for (int i = 0; i < anotherBoardHolder.childCount; i++)
-            {
-                AnotherBoardItemScript anotherBoardItemScript = anotherBoardHolder.GetChild(i).GetComponent<AnotherBoardItemScript>();
-                anotherBoardItemScript.done = true;
-                anotherBoardItemScript.chosen = false;
-                anotherBoardItemScript.background.color = Color.white;
-            }
-        }
     }
     #endregion
 
@@ -826,7 +731,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     }
 
     [ClientRpc]
-    private void TeamToggleRPC(bool _on)
+    private void TeamToggleRPCAlt(bool _on)
     {
         if (_on)
         {
@@ -855,7 +760,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     #endregion
 
     [ClientRpc]
-    private void SwitchRPC(int _p1, int _p2)
+    private void SwitchRPCAlt(int _p1, int _p2)
     {
         if (team)
         {
@@ -952,7 +857,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     }
 
     [ClientRpc]
-    private void BoardClickRPC(string _name)
+    private void BoardClickRPCAlt(string _name)
     {
         for (int i = 0; i < boardItemHolder.childCount; i++)
         {
@@ -994,16 +899,431 @@ public partial class SpielManager : NetworkBehaviour, IManager
         lobbyId = _lobbyId;
         StartGameRPC(currBoardName, joker, _lobbyId);
     }
-
-    [ClientRpc]
-    private void StartGameRPC(string _currBoardName, int[] _joker, int _lobbyId)
-    {
-        LoadBoardForPlayer(_lobbyId, _currBoardName);
-    }
     #endregion
 
     IEnumerator EditLoadBoard(string _currBoardName, int[] _joker)
     {
         yield return new WaitForSeconds(myPlayerID * 2);
     }
+
+    public void ClientDisconnect()
+    {
+        playerCount--;
+        playerReturn = 0;
+        playerThere = new bool[playerNames.Count];
+        ClientDisconnectRPC();
+        StartCoroutine(WaitForPlayerReturn());
+    }
+
+    IEnumerator WaitForPlayerReturn()
+    {
+        while (playerReturn < playerCount)
+            yield return null;
+        for (int i = playerThere.Length - 1; i >= 0; i--)
+        {
+            if (playerThere[i])
+                continue;
+            if (started)
+                disconnectedPlayers.Add(i);
+            else
+                PlayerLeftedRPC(i);
+        }
+    }
+
+    void Rejoin(int _id)
+    {
+        myPlayerID = _id;
+        GetInfoCMD(_id);
+    }
+
+    [Command(requiresAuthority = false)]
+    void RejoinLoadedCMD(NetworkConnectionToClient sender)
+    {
+        if (hostQuestionPanel.activeSelf)
+            ShowQuestionTRPC(sender, currCol, currRow, question);
+    }
+
+    void Clear(Transform _holder)
+    {
+        for (int i = 0; i < _holder.childCount; i++)
+            Destroy(_holder.GetChild(i).gameObject);
+    }
+
+    #region --Game--
+    void SetUpHost()
+    {
+        questionAnswered = new bool[board.categorieNames.Length, board.rows];
+        buzzerGesperrt = new bool[playerNames.Count];
+        hostQuestionPanel.SetActive(false);
+        choosenDuel = -1;
+        choosenDuelPlayers = new List<int>();
+
+        hostBoardHolder.GetComponent<GridLayoutGroup>().cellSize = new Vector2(1500f / (board.categorieNames.Length + 0.5f), 750f / (board.rows + 1.5f));
+        boardButtonScripts = new List<List<BoardButtonScript>>();
+        for (int i = 0; i < board.categorieNames.Length; i++)
+        {
+            boardButtonScripts.Add(new List<BoardButtonScript>());
+            HeaderButtonScript header = Instantiate(boardHeaderPrefab, hostBoardHolder).GetComponent<HeaderButtonScript>();
+            header.nameText.text = board.categorieNames[i];
+            header.collum = i;
+            for (int j = 0; j < board.rows; j++)
+            {
+                BoardButtonScript questionButton = Instantiate(boardQuestionPrefab, hostBoardHolder).GetComponent<BoardButtonScript>();
+                boardButtonScripts[i].Add(questionButton);
+                questionButton.background.color = questionActiveColor;
+                questionButton.wertTxt.text = questions[i][j].wert.ToString();
+                questionButton.collum = i;
+                questionButton.row = j;
+            }
+        }
+
+        playerItems = new List<PlayerItemScript>();
+        teamItems = new List<TeamItemScript>();
+        for (int i = 0; i < playerNames.Count; i++)
+        {
+            if (!team)
+            {
+                PlayerItemScript playerItem = Instantiate(playerHostItemPrefab, playerHostItemHolder).GetComponent<PlayerItemScript>();
+                playerItems.Add(playerItem);
+                playerItem.playerIndex = i;
+                playerItem.nameText.text = playerNames[i];
+                playerItem.punkteInput.text = playerPunkte[i] + "";
+                for (int j = 0; j < 3; j++)
+                    playerItem.hostJokerAnz[j].text = joker[j] + "";
+            }
+            else if (i % 2 == 0)
+            {
+                TeamItemScript teamItem = Instantiate(teamHostItemPrefab, playerHostItemHolder).GetComponent<TeamItemScript>();
+                teamItems.Add(teamItem);
+                teamItem.teamIndex = i;
+                teamItem.nameTexts[0].text = playerNames[i];
+                teamItem.nameTexts[1].text = playerNames.Count > i + 1 ? playerNames[i + 1] : "";
+                teamItem.punkte.text = playerPunkte[i / 2] + "";
+                for (int j = 0; j < 3; j++)
+                    teamItem.hostJokerAnz[j].text = joker[j] + "";
+            }
+            PlayerDuellItemScript duelPlayer = Instantiate(playerDuelItemPrefab, playerDuelHolder).GetComponent<PlayerDuellItemScript>();
+            duelPlayer.playerName.text = playerNames[i];
+            duelPlayer.playerIndex = i;
+        }
+        for (int i = 0; i < duels.Count; i++)
+        {
+            DuelItemScript duelItem = Instantiate(duelItemPrefab, duelHolder).GetComponent<DuelItemScript>();
+            duelItem.duellName.text = duels[i].name;
+            duelItem.duellIndex = i;
+        }
+        SendReadyCMD();
+    }
+
+    void SetUpPlayer()
+    {
+        GetInfoCMD(myPlayerID);
+        SendReadyCMD();
+    }
+
+    public void AnotherBoardClick(string _name)
+    {
+        currBoardName = _name;
+        StartGame();
+    }
+
+    public void QuestionClick(int _collum, int _row)
+    {
+        if (!isServer || questionAnswered[_collum, _row])
+            return;
+        currCol = _collum;
+        currRow = _row;
+        currQuestion = questions[_collum][_row];
+        question++;
+        buzzerFrei = true;
+        buzzerGesperrt = new bool[playerNames.Count];
+        decideCorrectness.SetActive(false);
+
+        hostQuestionPanel.SetActive(true);
+        hostCategorieTxt.text = board.categorieNames[_collum];
+        hostWertTxt.text = currQuestion.wert.ToString();
+        hostFrageTxt.text = currQuestion.frage;
+        hostAntwortTXT.text = currQuestion.antwort;
+        hostDoubleImage.SetActive(question > board.categorieNames.Length * board.rows - board.doubleForLast);
+        ShowQuestionRPC(_collum, _row, question);
+    }
+
+    [ClientRpc]
+    void ShowQuestionRPC(int _collum, int _row, int _question)
+    {
+        if (!isServer)
+            ShowQuestion(_collum, _row, _question);
+    }
+
+    [TargetRpc]
+    void ShowQuestionTRPC(NetworkConnection target, int _collum, int _row, int _question)
+    {
+        ShowQuestion(_collum, _row, _question);
+    }
+
+    void ShowQuestion(int _collum, int _row, int _question)
+    {
+        currQuestion = questions[_collum][_row];
+        question = _question;
+        questionPanel.SetActive(true);
+        antwortObj.SetActive(false);
+        categorieTxt.text = board.categorieNames[_collum];
+        wertTxt.text = currQuestion.wert.ToString();
+        frageTxt.text = currQuestion.frage;
+        antwortTXT.text = currQuestion.antwort;
+        buzzer.color = buzzerActive;
+        doubleImage.SetActive(question > board.categorieNames.Length * board.rows - board.doubleForLast);
+    }
+
+    public void Buzzer()
+    {
+        BuzzerCMD(myPlayerID);
+    }
+
+    [Command(requiresAuthority = false)]
+    void BuzzerCMD(int _player)
+    {
+        if (!buzzerFrei || buzzerGesperrt[_player])
+            return;
+        buzzerFrei = false;
+        buzzered = _player;
+        decideCorrectness.SetActive(true);
+        BuzzerRPC(_player);
+    }
+
+    [ClientRpc]
+    void BuzzerRPC(int _player)
+    {
+        soundSource.PlayOneShot(buzzerSound);
+        MarkPlayer(_player, buzzerPressed);
+    }
+
+    void MarkPlayer(int _player, Color _color)
+    {
+        if (!team)
+            playerItems[_player].background.color = _color;
+        else
+            teamItems[_player / 2].backgrounds[_player % 2].color = _color;
+    }
+
+    [ClientRpc]
+    void PunkteChangedRPC(int _player, int _punkte, int _richtig)
+    {
+        playerPunkte[_player] = _punkte;
+        if (team)
+            teamItems[_player].punkte.text = _punkte + "";
+        else if (isServer)
+            playerItems[_player].punkteInput.text = _punkte + "";
+        else
+            playerItems[_player].punkte.text = _punkte + "";
+
+        if (_richtig == 1)
+            soundSource.PlayOneShot(correctSound);
+        else if (_richtig == -1)
+            soundSource.PlayOneShot(inCorrectSound);
+    }
+
+    [ClientRpc]
+    void ShowAnswerTxtRPC()
+    {
+        antwortObj.SetActive(true);
+    }
+
+    [ClientRpc]
+    void CorrectRPC()
+    {
+        buzzer.color = buzzerDeactive;
+        for (int i = 0; i < playerNames.Count; i++)
+            MarkPlayer(i, buzzerDeactive);
+    }
+
+    [ClientRpc]
+    void IncorrectRPC(bool[] _gesperrt)
+    {
+        buzzerGesperrt = _gesperrt;
+        for (int i = 0; i < playerNames.Count; i++)
+            MarkPlayer(i, _gesperrt[i] ? buzzerDeactive : buzzerActive);
+        if (!isServer)
+            buzzer.color = _gesperrt[myPlayerID] ? buzzerDeactive : buzzerActive;
+    }
+
+    public void EndQuestion()
+    {
+        StopCoroutine(currTimer);
+        hostTimerSlider.gameObject.SetActive(false);
+        hostQuestionPanel.SetActive(false);
+        decideCorrectness.SetActive(false);
+        buzzerFrei = false;
+        EndQuestionRPC(currCol, currRow);
+        CorrectRPC();
+    }
+
+    [ClientRpc]
+    void EndQuestionRPC(int _collum, int _row)
+    {
+        StopCoroutine(currTimer);
+        playerTimerSlider.gameObject.SetActive(false);
+        questionPanel.SetActive(false);
+        questionAnswered[_collum, _row] = true;
+        boardButtonScripts[_collum][_row].background.color = questionInactiveColor;
+    }
+
+    [ClientRpc]
+    void StartTimerRPC(float _time)
+    {
+        if (isServer)
+            return;
+        StopCoroutine(currTimer);
+        currTimer = StartCoroutine(TimerPlayer(_time));
+    }
+
+    public void PunkteChanged(int _player, int _punkte)
+    {
+        PunkteChangedRPC(_player, _punkte, 0);
+    }
+
+    public void LockBuzzer(int _player)
+    {
+        buzzerGesperrt[_player] = true;
+        IncorrectRPC(buzzerGesperrt);
+    }
+
+    public void GivePoints(int _player)
+    {
+        buzzered = _player;
+        Correct();
+    }
+
+    public void ChangeJoker(int _player, int _index, int _anz)
+    {
+        ChangeJokerRPC(_player, _index, _anz);
+    }
+
+    [ClientRpc]
+    void ChangeJokerRPC(int _player, int _index, int _anz)
+    {
+        playerItems[_player].joker[_index].SetActive(_anz > 0);
+        playerItems[_player].jokerAnz[_index].text = _anz + "x";
+    }
+
+    public void SubmitAnswer()
+    {
+        SubmitAnswerCMD(myPlayerID, inputField.text);
+    }
+
+    [Command(requiresAuthority = false)]
+    void SubmitAnswerCMD(int _player, string _antwort)
+    {
+        playerItems[_player].schaetzAntwort.text = _antwort;
+        playerItems[_player].schaetzBtns.SetActive(true);
+    }
+
+    public void RevealPlayerAnswer(int _player)
+    {
+        RevealPlayerAnswerRPC(_player, playerItems[_player].schaetzAntwort.text);
+    }
+
+    [ClientRpc]
+    void RevealPlayerAnswerRPC(int _player, string _antwort)
+    {
+        playerItems[_player].schaetzAntwort.text = _antwort;
+    }
+
+    [Command(requiresAuthority = false)]
+    public void TeamMsgCMD(int _teamIndex, int _myIndex, string _msg)
+    {
+        TeamMsgRPC(_teamIndex, _myIndex, _msg);
+    }
+
+    [ClientRpc]
+    void TeamMsgRPC(int _teamIndex, int _myIndex, string _msg)
+    {
+        if (isServer || myPlayerID / 2 == _teamIndex / 2)
+            teamItems[_teamIndex / 2].msgs[_myIndex].text = _msg;
+    }
+    #endregion
+
+    #region --Duel--
+    public void SelectDuel(int _index)
+    {
+        choosenDuel = _index;
+        duelNameTxt.text = duels[_index].name;
+    }
+
+    public void SelectDuelPlayer(int _player)
+    {
+        if (choosenDuelPlayers.Contains(_player))
+            choosenDuelPlayers.Remove(_player);
+        else if (choosenDuelPlayers.Count < 2)
+            choosenDuelPlayers.Add(_player);
+
+        Clear(playerDuelSelectedHolder);
+        foreach (int player in choosenDuelPlayers)
+        {
+            PlayerDuellItemScript selected = Instantiate(playerDuelSelectedItemPrefab, playerDuelSelectedHolder).GetComponent<PlayerDuellItemScript>();
+            selected.playerName.text = playerNames[player];
+            selected.playerIndex = player;
+        }
+    }
+
+    public void StartDuel()
+    {
+        if (choosenDuel < 0 || choosenDuelPlayers.Count < 2)
+            return;
+        Duel duel = duels[choosenDuel];
+        hostDuelPanel.SetActive(true);
+        hostDuelPlayPanel.SetActive(true);
+        hostDuelQuestion.text = duel.frage;
+        Clear(hostDuelAnswerHolder);
+        for (int i = 0; i < duel.antworten.Count; i++)
+        {
+            DuelAntwortItemScript antwortItem = Instantiate(hostDuelAnswerPrefab, hostDuelAnswerHolder).GetComponent<DuelAntwortItemScript>();
+            antwortItem.antwortText.text = duel.antworten[i];
+            antwortItem.antwortIndex = i;
+        }
+        hostDuelPlayerLinksTxt.text = playerNames[choosenDuelPlayers[0]];
+        hostDuelPlayerRechtsTxt.text = playerNames[choosenDuelPlayers[1]];
+        StartDuelRPC(choosenDuel, choosenDuelPlayers[0], choosenDuelPlayers[1]);
+    }
+
+    [ClientRpc]
+    void StartDuelRPC(int _duel, int _links, int _rechts)
+    {
+        if (isServer)
+            return;
+        duelPanel.SetActive(true);
+        duelQuestion.text = duels[_duel].frage;
+        Clear(duelAnswerHolder);
+        duelAntwortListe = new List<TMP_Text>();
+        for (int i = 0; i < duels[_duel].antworten.Count; i++)
+            duelAntwortListe.Add(Instantiate(duelAnswerPrefab, duelAnswerHolder).GetComponent<TMP_Text>());
+        duelPlayerLinksTxt.text = playerNames[_links];
+        duelPlayerRechtsTxt.text = playerNames[_rechts];
+    }
+
+    public void RevealAnswer(int _index)
+    {
+        RevealAnswerRPC(_index, duels[choosenDuel].antworten[_index]);
+    }
+
+    [ClientRpc]
+    void RevealAnswerRPC(int _index, string _antwort)
+    {
+        if (!isServer)
+            duelAntwortListe[_index].text = _antwort;
+    }
+
+    public void CloseDuel()
+    {
+        CloseDuelRPC();
+    }
+
+    [ClientRpc]
+    void CloseDuelRPC()
+    {
+        hostDuelPanel.SetActive(false);
+        hostDuelPlayPanel.SetActive(false);
+        duelPanel.SetActive(false);
+    }
+    #endregion
 }
