@@ -120,7 +120,7 @@ public class Konsole
     {
         if (BoardSaver.LoadBoard(Application.persistentDataPath + "/Boards/" + _board) == null)
             throw new DirectoryNotFoundException("no board " + _board);
-        Prepare<CreateScript>("editor");
+        Prepare<CreateScript>(_board);
         Console.WriteLine("editor opened on " + _board);
     }
 

@@ -44,6 +44,11 @@ public class Welt
     public void Spiel(bool _team = false)
     {
         Lobby();
+        Starte(_team);
+    }
+
+    public void Starte(bool _team)
+    {
         Run("host boardItemHolder/0 ChooseBoard", "host . TeamToggle " + _team);
         Run("host jokerInputs/0 = 2", "host jokerInputs/1 = 0", "host jokerInputs/2 = 1", "host . StartGame");
     }
