@@ -389,6 +389,8 @@ public partial class SpielManager : NetworkBehaviour, IManager
         if (!team)
         {
             Destroy(playerLobbyItemHolder.GetChild(_player).gameObject);
+            for (int i = _player + 1; i < playerLobbyItemHolder.childCount; i++)
+                playerLobbyItemHolder.GetChild(i).GetComponent<PlayerItemScript>().playerIndex--;
         }
         else
         {

@@ -68,7 +68,7 @@ public class LobbyTests
     {
         welt.Lobby();
         Assert.Contains("p1: client stopped", welt.Run("host playerLobbyItemHolder/0 KickPlayer", "wait 0.1"));
-        Assert.Matches("0: .*\"Ben\"[^\n]*\n$", welt.Run("host playerLobbyItemHolder"));
+        Assert.Matches("0: .*playerIndex=0 .*\"Ben\"[^\n]*\n$", welt.Run("host playerLobbyItemHolder"));
         Assert.Matches("0: .*\"Ben\"[^\n]*\n$", welt.Run("p2 playerLobbyItemHolder"));
         Assert.Equal("0\n", welt.Run("p2 myPlayerID"));
         welt.Run("p2 . Leave", "wait 0.1");
