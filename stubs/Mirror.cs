@@ -50,14 +50,18 @@ namespace Mirror
             Patch();
             connection = new NetworkConnectionToClient { manager = this };
             if (server != this)
-                server.connections.Add(connection);
+                server?.connections.Add(connection);
         }
 
         public void StopClient()
         {
             NetworkConnectionToClient conn = connection;
             connection = null;
+            if (conn == null)
+                return;
             Debug.Log(gameObject.scene.name + ": client stopped");
+            if (server == null)
+                return;
             Scene before = SceneManager.GetActiveScene();
             SceneManager.SetActiveScene(server.gameObject.scene);
             server.OnServerDisconnect(conn);

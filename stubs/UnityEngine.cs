@@ -235,7 +235,8 @@ namespace UnityEngine
 
     public class HeaderAttribute : Attribute
     {
-        public HeaderAttribute(string _header) { }
+        public readonly string header;
+        public HeaderAttribute(string _header) => header = _header;
     }
 
     public static class EngineLoop
