@@ -250,7 +250,9 @@ namespace UnityEngine
             List<Component> due = starts;
             starts = new List<Component>();
             due.ForEach(c => Call(c, "Start"));
-            coroutines.RemoveAll(co => !co.Step());
+            foreach (Coroutine co in coroutines.ToArray())
+                if (!co.Step())
+                    coroutines.Remove(co);
             Mirror.NetworkManager.Deliver();
             foreach (Object o in destroys)
             {
