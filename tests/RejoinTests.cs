@@ -5,14 +5,21 @@ public class RejoinTests
     Welt welt = new Welt();
 
     [Fact]
-    public void LeavingPlayerIsKeptAndRejoinsWithOpenQuestion()
+    public void LeavingPlayerIsKeptWithPoints()
+    {
+        welt.Spiel();
+        welt.Run("host hostBoardHolder/1 ChooseQuestion", "p2 . Buzzer", "host . Correct", "p2 . Leave", "wait 0.1");
+        Assert.Equal("[1]\n", welt.Run("host disconnectedPlayers"));
+        Assert.Contains("nameText=\"Ben\" punkteInput=\"100\"", welt.Run("host playerHostItemHolder/1"));
+    }
+
+    [Fact]
+    public void RejoiningPlayerGetsScreenBackWithOpenQuestion()
     {
         welt.Spiel();
         welt.Run("host hostBoardHolder/1 ChooseQuestion", "p1 . Buzzer", "host . Correct", "host . EndQuestion");
         welt.Run("host hostBoardHolder/2 ChooseQuestion", "host . EndQuestion", "host hostBoardHolder/4 ChooseQuestion", "host . EndQuestion");
         welt.Run("host playerHostItemHolder/1/hostJokerAnz/2 = 3", "p2 . Leave", "wait 0.1");
-        Assert.Equal("[1]\n", welt.Run("host disconnectedPlayers"));
-        Assert.Contains("nameText=\"Ben\"", welt.Run("host playerHostItemHolder/1"));
 
         welt.Run("host hostBoardHolder/5 ChooseQuestion", "join p2");
         Assert.Equal("[]\n", welt.Run("host disconnectedPlayers"));
