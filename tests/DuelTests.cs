@@ -6,7 +6,6 @@ public class DuelTests
 
     void Duell()
     {
-        welt.Spiel();
         welt.Run("host duelHolder/0 ChooseDuel", "host playerDuelHolder/0 ChoosePlayer", "host playerDuelHolder/1 ChoosePlayer", "host . StartDuel");
     }
 
@@ -36,7 +35,7 @@ public class DuelTests
         welt.Spiel();
         welt.Run("host . StartDuel");
         Assert.Equal("hostDuelAnswerHolder on\n", welt.Run("host hostDuelAnswerHolder"));
-        welt.Run("host duelHolder/0 ChooseDuel", "host playerDuelHolder/0 ChoosePlayer", "host playerDuelHolder/1 ChoosePlayer", "host . StartDuel");
+        Duell();
         Assert.Equal("hostDuelQuestion on \"Nenne die Farben der deutschen Flagge\"\n", welt.Run("host hostDuelQuestion"));
         Assert.Contains("2: hostDuelAnswerPrefab on antwortText=\"Gold\" antwortIndex=2 button=on", welt.Run("host hostDuelAnswerHolder"));
         Assert.Equal("hostDuelPlayerRechtsTxt on \"Ben\"\n", welt.Run("host hostDuelPlayerRechtsTxt"));
@@ -49,6 +48,7 @@ public class DuelTests
     [Fact]
     public void RevealShowsThatAnswerToEveryPlayer()
     {
+        welt.Spiel();
         Duell();
         welt.Run("host hostDuelAnswerHolder/1 Reveal");
         Assert.Contains("button=off", welt.Run("host hostDuelAnswerHolder/1"));
@@ -58,6 +58,7 @@ public class DuelTests
     [Fact]
     public void CloseDuelReturnsEveryoneToTheBoard()
     {
+        welt.Spiel();
         Duell();
         welt.Run("host . CloseDuel");
         Assert.Equal("hostDuelPanel off\n", welt.Run("host hostDuelPanel"));
