@@ -135,7 +135,7 @@ public class Konsole
         }
         else if (_words[2] == "=")
         {
-            string text = _line.Substring(_line.IndexOf(" = ") + 3);
+            string text = _line.Substring(Math.Min(_line.IndexOf(" =") + 3, _line.Length));
             if (target is TMP_InputField input)
                 input.text = text;
             else if (target is TMP_Text label)

@@ -56,5 +56,7 @@ public class RejoinTests
         Assert.Contains("nameTexts=[\"Cleo\", \"\"", welt.Run("p1 playerItemHolder/1"));
         Assert.Contains("punkte=\"100\"", welt.Run("p1 playerItemHolder/1"));
         Assert.Contains("jokerAnz=[\"2x\", \"\", \"1x\"", welt.Run("p1 playerItemHolder/1"));
+        welt.Run("p1 playerItemHolder/0/msgInputs/0 =", "p1 playerItemHolder/0 MsgChanged");
+        Assert.DoesNotContain("msgs=", welt.Run("p2 playerItemHolder/0"));
     }
 }
