@@ -527,7 +527,7 @@ public partial class SpielManager : NetworkBehaviour, IManager
     {
         if (myPlayerID == _player)
         {
-            UnityEngine.GameObject.FindGameObjectWithTag("NetworkManager").GetComponent<MyNetworkManager>().StopClient();
+            GameObject.FindGameObjectWithTag("NetworkManager").GetComponent<MyNetworkManager>().StopClient();
         }
     }
 
@@ -666,8 +666,8 @@ public partial class SpielManager : NetworkBehaviour, IManager
 
             for (int i = 0; i < _namen.Length; i++)
             {
-                GameObject go = Instantiate(playerLobbyItemPrefab, playerLobbyItemHolder.transform);
-                go.GetComponentInChildren<TMP_Text>().text = string.Copy(_namen[i]);
+                GameObject go = Instantiate(playerLobbyItemPrefab, playerLobbyItemHolder);
+                go.GetComponentInChildren<TMP_Text>().text = _namen[i];
             }
         }
     }
